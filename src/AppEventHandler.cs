@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using Parse;
-
 public class AppEventHandler : MonoBehaviour {
 
 	// Change these variables depending on the account you use.

@@ -1,0 +1,6 @@
+// Stand-in for Unity's Time.
+namespace UnityEngine {
+	public static class Time {
+		public static float timeScale = 1;
+	}
+}

@@ -1,0 +1,18 @@
+// Stand-in for Unity's Vector3: the members that the project calls.
+namespace UnityEngine {
+	public struct Vector3 {
+		public float x;
+		public float y;
+		public float z;
+
+		public Vector3 (float x, float y, float z) {
+			this.x = x;
+			this.y = y;
+			this.z = z;
+		}
+
+		public override string ToString () {
+			return "(" + x + ", " + y + ", " + z + ")";
+		}
+	}
+}

@@ -7,10 +7,10 @@ namespace MeldeMex
 {
 	/// <summary>
 	/// Set operations for PolygonSet, with clipping and triangulation handed to Clipper2. Winding
-	/// rule: Merge, Carve, Intersect and RemoveClippingAndRedundancy fill by non-zero winding and
-	/// return outer boundaries counterclockwise (positive Area) and holes clockwise (negative
-	/// Area); GetConvex returns counterclockwise hulls; BuildMesh's triangles are clockwise seen
-	/// from +y, Unity's front faces.
+	/// rule: Merge, Carve and Intersect fill by non-zero winding, RemoveClippingAndRedundancy by
+	/// positive winding; all four return outer boundaries counterclockwise (positive Area) and
+	/// holes clockwise (negative Area). GetConvex returns counterclockwise hulls; BuildMesh's
+	/// triangles are clockwise seen from +y, Unity's front faces.
 	/// </summary>
 	public static class PolygonBuilder
 	{
@@ -34,11 +34,12 @@ namespace MeldeMex
 
 		/// <summary>
 		/// The union of the set with itself: overlaps merged, self-crossings resolved and polygons
-		/// inside others dropped.
+		/// inside others dropped. Positive fill drops the clockwise loops that Polygon.Grow leaves
+		/// at the corners of a shrunk outline.
 		/// </summary>
 		public static Polygon[] RemoveClippingAndRedundancy (Polygon[] polygons)
 		{
-			return Merge (polygons, new Polygon[0]);
+			return ToPolygons (Clipper.Union (ToPaths (polygons), new PathsD (), FillRule.Positive, Precision));
 		}
 
 		public static Polygon[] RemovePolygonsWithoutArea (Polygon[] polygons)

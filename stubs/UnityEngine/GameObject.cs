@@ -18,10 +18,6 @@ namespace UnityEngine {
 			live.Add (this);
 		}
 
-		public bool activeSelf {
-			get { return active; }
-		}
-
 		public bool activeInHierarchy {
 			get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}

@@ -219,6 +219,9 @@ public class AppEventHandler : MonoBehaviour {
 	}
 
 	private void OnGameCenterAuth(bool resultIsSucceeded) {
+		if (!resultIsSucceeded) {
+			return;
+		}
 		SingletonPlayerPref.Instance.PlayerConnected = 1;
 		if (SingletonPlayerPref.Instance.ShouldShowLeaderboard) {
 			SingletonPlayerPref.Instance.ShouldShowLeaderboard = false;

@@ -155,6 +155,9 @@ public class GameTests {
 		Prefs.ShouldShowLeaderboard = true;
 		Boot ();
 		Bridge.calls.Clear ();
+		Bridge.RaisePlayerAuthenticated (false);
+		Assert.Equal (0, Prefs.PlayerConnected);
+		Assert.Empty (Bridge.calls);
 		Bridge.RaisePlayerAuthenticated (true);
 		Assert.Equal (1, Prefs.PlayerConnected);
 		Assert.False (Prefs.ShouldShowLeaderboard);

@@ -157,6 +157,9 @@ public class PolygonTests {
 		Assert.Equal (12, concave.corners.Length);
 		Assert.Contains (V (2, 3), concave.corners);
 		Assert.Contains (V (3, 2), concave.corners);
+		Polygon spike = Poly (0, 0, 4, 0, 4, 2, 8, 2, 4, 2, 4, 4, 0, 4);
+		spike.Grow (1);
+		Assert.Contains (spike.corners, c => Math.Abs (c.x - 9.1547f) < 1e-4 && Math.Abs (c.y - 2) < 1e-5);
 	}
 
 	[Fact]

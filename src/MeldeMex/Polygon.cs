@@ -450,10 +450,10 @@ namespace MeldeMex
 			} else {
 				cn = new Vector2[3];
 				Vector2 normalN = normal0 + normal1;
-				// Normals that are exactly opposite (a 180° turn) sum to zero, so a perpendicular
-				// is used as the middle direction.
+				// Normals that are exactly opposite (a 180° turn) sum to zero, so normal0 turned a
+				// quarter counterclockwise, the way out past the spike's tip, is the middle direction.
 				if (normalN == Vector2.zero) {
-					normalN = new Vector2 (normal0.y, -normal0.x);
+					normalN = new Vector2 (-normal0.y, normal0.x);
 				} else {
 					normalN = normalN.normalized;
 				}

@@ -39,9 +39,9 @@ public class PlayerAnimationsController : MonoBehaviour {
 
 	
 	void OnTouchedScreenAccel(Notification note) {
-		BoolNotification bouncer = note as BoolNotification;
+		BoolNotification boolNote = note as BoolNotification;
 		// The note must be a BoolNotification; true switches to running, false back to walking.
-		if (bouncer.varBool) {
+		if (boolNote.varBool) {
 				PlayerAnimationComponent.CrossFade( RunAnimName, 0.25f);
 				PlayerAnimationComponent[ RunAnimName ].speed = RunAnimationSpeed;
 		} else {

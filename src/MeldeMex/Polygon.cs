@@ -324,13 +324,13 @@ namespace MeldeMex
 			Vector2 n;
 			Vector2 prev = corners [1];
 			Vector2 pp = corners [0];
-			float gyration = 0;
+			float twiceArea = 0;
 			for (int i = 2; i < corners.Length; i++) {
 				n = prev;
 				prev = corners [i];
-				gyration += Math2D.CrossF (n - pp, prev - n);
+				twiceArea += Math2D.CrossF (n - pp, prev - n);
 			}
-			return gyration * 0.5f;
+			return twiceArea * 0.5f;
 		}
 
 		public float Perimeter ()

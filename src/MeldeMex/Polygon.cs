@@ -368,7 +368,7 @@ namespace MeldeMex
 
 		/// <summary>
 		/// Offsets each edge outward by radius along its right-hand normal, which points outward
-		/// for clockwise polygons. Zero-length edges are skipped. Shrinking walks the loop
+		/// for counterclockwise polygons. Zero-length edges are skipped. Shrinking walks the loop
 		/// backwards and then inverts, so the original winding is kept.
 		/// </summary>
 		public void Grow (float radius)
@@ -394,8 +394,7 @@ namespace MeldeMex
 					if (pp == Vector2.zero) {
 						continue;
 					}
-					Vector2[] grownCorners = GetGrownCorners (corners [i], pp, prev, radius);
-					newCorners.AddRange (grownCorners);
+					newCorners.AddRange (GetGrownCorners (corners [i], pp, prev, radius));
 				}
 				corners = newCorners.ToArray ();
 			} else {
@@ -414,8 +413,7 @@ namespace MeldeMex
 					if (pp == Vector2.zero) {
 						continue;
 					}
-					Vector2[] grownCorners = GetGrownCorners (corners [i], pp, prev, radius);
-					newCorners.AddRange (grownCorners);
+					newCorners.AddRange (GetGrownCorners (corners [i], pp, prev, radius));
 				}
 				corners = newCorners.ToArray ();
 				Invert ();
